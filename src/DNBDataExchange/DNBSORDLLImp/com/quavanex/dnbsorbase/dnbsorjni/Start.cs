@@ -1,0 +1,10 @@
+namespace com.quavanex.dnbsorbase.dnbsorjni
+{
+    public class Start
+    {
+        public static void Main(string[] args)
+        {
+            IDNBSORJNI.main(args);
+        }
+    }
+}
