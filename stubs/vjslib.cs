@@ -82,13 +82,6 @@ namespace java.lang
     public class NegativeArraySizeException : global::System.Exception
     {
     }
-
-    public class UnsatisfiedLinkError : global::System.Exception
-    {
-        public UnsatisfiedLinkError(string message) : base(message)
-        {
-        }
-    }
 }
 
 namespace java.io

@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using com.quavanex.dnbsorbase.dnbsorjni;
+using com.quavanex.dnbsorwebservices.dnbsorws;
 using Xunit;
 
 // The tests share environment variables and IDNBSORJNI's statics.
@@ -21,7 +22,17 @@ namespace DNBSORDLLImp.Tests
         {
             Environment.SetEnvironmentVariable("SOR_WS_ODT", null);
             Environment.SetEnvironmentVariable("SORWS_TESTBATCH_PATH", null);
+            Environment.SetEnvironmentVariable("SORWS_DATA_PATH", null);
+            IDNBSORJNI.attrName = null;
+            IDNBSORJNI.attrValue = null;
             Directory.Delete(dir, true);
+        }
+
+        // Points SORWS_DATA_PATH at a copy of the sample data.
+        private void useSampleData()
+        {
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "sorws-data.xml"), dir + "/data.xml");
+            Environment.SetEnvironmentVariable("SORWS_DATA_PATH", dir + "/data.xml");
         }
 
         // Runs main as the start does and answers what it printed.
@@ -95,6 +106,48 @@ namespace DNBSORDLLImp.Tests
             string port = ((IPEndPoint) listener.LocalEndpoint).Port.ToString();
             listener.Stop();
             Assert.Contains("There is no server Listening to write back the output", run("GetProductIDList", "u", "p", "P", "127.0.0.1", port));
+        }
+
+        [Fact]
+        public void getProductIDListWritesTheProjectsProducts()
+        {
+            useSampleData();
+            byte[] ids = runListening(out string console, port => new[] { "GetProductIDList", "dnbuser", "dnbpass", "PRJ1", "127.0.0.1", port });
+            Assert.Equal("PRD1,PRD2,PRD3\n", Encoding.UTF8.GetString(ids));
+            Assert.Contains("JOB :PRD1\nJOB :PRD2\nJOB :PRD3\n", console);
+
+            runListening(out console, port => new[] { "GetProductIDList", "dnbuser", "wrong", "PRJ1", "127.0.0.1", port });
+            Assert.Contains("OUTPUT is null", console);
+        }
+
+        [Fact]
+        public void getJobListWritesTheJobsOfTheRelation()
+        {
+            useSampleData();
+            byte[] ids = runListening(out _, port => new[] { "GetJobList", "dnbuser", "dnbpass", "PRJ1", "f", "PRD1", "assembly", "127.0.0.1", port, "sig" });
+            Assert.Equal("sig=JOB1,JOB2\n", Encoding.UTF8.GetString(ids));
+
+            ids = runListening(out _, port => new[] { "GetJobList", "dnbuser", "dnbpass", "PRJ1", "f", "PRD1", "", "127.0.0.1", port });
+            Assert.Equal("JOB1,JOB2,JOB3\n", Encoding.UTF8.GetString(ids));
+        }
+
+        [Fact]
+        public void getReleaseTableAnswersWhatSetReleaseTableSet()
+        {
+            useSampleData();
+            runListening(out _, port => new[] { "SetReleaseTable", "dnbuser", "dnbpass", "PRJ1", "f", "JOB2", "2028", "Released", "TRUE", "127.0.0.1", port });
+            byte[] serialized = runListening(out _, port => new[] { "GetReleaseTable", "dnbuser", "dnbpass", "PRJ1", "f", "JOB2", "x", "y", "127.0.0.1", port });
+            string table = Encoding.UTF8.GetString(serialized, 7, serialized[5] << 8 | serialized[6]);
+            Assert.Equal("<job id=\"JOB2\" relation=\"assembly\" effectivity=\"2028\" soiState=\"Released\" pdXML=\"true\" />", table);
+        }
+
+        [Fact]
+        public void theAttributeFilterReachesTheProductQuery()
+        {
+            useSampleData();
+            var jni = new IDNBSORJNI();
+            jni.setAttributeNameAndValue(new[] { new E5Attribute("line", "A") });
+            Assert.Equal(new[] { "PRD1", "PRD2" }, jni.getProductIDList("dnbuser", "dnbpass", "PRJ1", IDNBSORJNI.attrName, IDNBSORJNI.attrValue));
         }
     }
 }

@@ -22,28 +22,28 @@ namespace com.quavanex.dnbsorbase.dnbsorjni
         public virtual string[] getProductIDList(string login, string passWord,
             string projectID, string[] attrName, string[] attrValue)
         {
-            throw new UnsatisfiedLinkError(" native method should be Static");
+            return new DNBSORWS().getProductIDList(login, passWord, projectID, attrName, attrValue);
         }
 
         public virtual string[] getJobList(string login, string passWord,
             string projectID, string FilterString, string productID, string procToProdReltion,
             string[] attrName, string[] attrValue)
         {
-            throw new UnsatisfiedLinkError(" native method should be Static");
+            return new DNBSORWS().getJobList(login, passWord, projectID, FilterString, productID, procToProdReltion, attrName, attrValue);
         }
 
         public virtual string getReleaseTableStatus(string login, string passWord,
             string projectID, string filterString, string e5JobID, string rtXSLPath,
             string rtXSDPath)
         {
-            throw new UnsatisfiedLinkError(" native method should be Static");
+            return new DNBSORWS().getReleaseTableStatus(login, passWord, projectID, filterString, e5JobID, rtXSLPath, rtXSDPath);
         }
 
         public virtual string setReleaseTableStatus(string login, string passWord, 
             string projectID, string filterString, string jobID, string effectivity, 
             string soiState, bool pdXMLFlag)
         {
-            throw new UnsatisfiedLinkError(" native method should be Static");
+            return new DNBSORWS().setReleaseTableStatus(login, passWord, projectID, filterString, jobID, effectivity, soiState, pdXMLFlag);
         }
 
         public static void main(string[] args)
