@@ -116,6 +116,10 @@ namespace DNBSORDLLImp.Tests
             Assert.Equal("PRD1,PRD2,PRD3\n", Encoding.UTF8.GetString(ids));
             Assert.Contains("JOB :PRD1\nJOB :PRD2\nJOB :PRD3\n", console);
 
+            new IDNBSORJNI().setAttributeNameAndValue(new[] { new E5Attribute("line", "B") });
+            ids = runListening(out _, port => new[] { "GetProductIDList", "dnbuser", "dnbpass", "PRJ1", "127.0.0.1", port });
+            Assert.Equal("PRD3\n", Encoding.UTF8.GetString(ids));
+
             runListening(out console, port => new[] { "GetProductIDList", "dnbuser", "wrong", "PRJ1", "127.0.0.1", port });
             Assert.Contains("OUTPUT is null", console);
         }

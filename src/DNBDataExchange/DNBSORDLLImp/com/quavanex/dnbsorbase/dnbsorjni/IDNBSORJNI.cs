@@ -98,7 +98,7 @@ namespace com.quavanex.dnbsorbase.dnbsorjni
                             IDNBSORJNI.attrValue);
                         if (buffer != null)
                         {
-                            if (buffer.Length > 1)
+                            if (buffer.Length > 0)
                             {
                                 for (int i = 0; i < (buffer.Length); i++)
                                 {
