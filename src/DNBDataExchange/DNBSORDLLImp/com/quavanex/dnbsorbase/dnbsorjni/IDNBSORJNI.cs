@@ -48,12 +48,10 @@ namespace com.quavanex.dnbsorbase.dnbsorjni
 
         public static void main(string[] args)
         {
-            bool flag = true;
-
             RuntimeHelpers.RunClassConstructor(typeof(ObjectImpl).TypeHandle);
             try
             {
-                if ((StringImpl.equals(args[0], (object) "GenerateSOI")) == flag)
+                if (StringImpl.equals(args[0], "GenerateSOI"))
                 {
                     if (java.lang.System.getenv("SOR_WS_ODT") != null)
                     {
@@ -79,7 +77,7 @@ namespace com.quavanex.dnbsorbase.dnbsorjni
                     java.lang.Process proc = Runtime.getRuntime().exec(cmdArray);
                 }
 
-                if ((StringImpl.equals(args[0], (object) "GetProductIDList")) == flag)
+                if (StringImpl.equals(args[0], "GetProductIDList"))
                 {
                     //Calling the web service
 
@@ -134,7 +132,7 @@ namespace com.quavanex.dnbsorbase.dnbsorjni
                     socket.close();
                 }
 
-                if ((StringImpl.equals(args[0], (object) "GetJobList")) == flag)
+                if (StringImpl.equals(args[0], "GetJobList"))
                 {
                     //Calling the web service
 
@@ -197,7 +195,7 @@ namespace com.quavanex.dnbsorbase.dnbsorjni
                     socket.close();
                 }
 
-                if ((StringImpl.equals(args[0], (object) "GetReleaseTable")) == flag)
+                if (StringImpl.equals(args[0], "GetReleaseTable"))
                 {
                     //Calling the web service
 
@@ -241,7 +239,7 @@ namespace com.quavanex.dnbsorbase.dnbsorjni
                     socket.close();
                 }
 
-                if ((StringImpl.equals(args[0], (object) "SetReleaseTable")) == flag)
+                if (StringImpl.equals(args[0], "SetReleaseTable"))
                 {
                     //Calling the web service
 
