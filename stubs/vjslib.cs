@@ -78,10 +78,6 @@ namespace java.lang
             return buffer.ToString();
         }
     }
-
-    public class NegativeArraySizeException : global::System.Exception
-    {
-    }
 }
 
 namespace java.io

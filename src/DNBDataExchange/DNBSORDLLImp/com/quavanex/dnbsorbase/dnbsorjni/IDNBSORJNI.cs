@@ -303,12 +303,8 @@ namespace com.quavanex.dnbsorbase.dnbsorjni
                 if (i != 0)
                 {
                     n = (i);
-                    if (n < 0)
-                        throw new java.lang.NegativeArraySizeException();
                     IDNBSORJNI.attrName = new String[n];
                     n = (i);
-                    if (n < 0)
-                        throw new java.lang.NegativeArraySizeException();
                     IDNBSORJNI.attrValue = new String[n];
 
                     for (j = 0; j < i; j++)
@@ -322,12 +318,8 @@ namespace com.quavanex.dnbsorbase.dnbsorjni
                 else
                 {
                     n = (1);
-                    if (n < 0)
-                        throw new java.lang.NegativeArraySizeException();
                     IDNBSORJNI.attrName = new String[n];
                     n = (1);
-                    if (n < 0)
-                        throw new java.lang.NegativeArraySizeException();
                     IDNBSORJNI.attrValue = new String[n];
                     IDNBSORJNI.attrName[0] = null;
                     IDNBSORJNI.attrValue[0] = null;
@@ -336,12 +328,8 @@ namespace com.quavanex.dnbsorbase.dnbsorjni
             else
             {
                 n = (1);
-                if (n < 0)
-                    throw new java.lang.NegativeArraySizeException();
                 IDNBSORJNI.attrName = new String[n];
                 n = (1);
-                if (n < 0)
-                    throw new java.lang.NegativeArraySizeException();
                 IDNBSORJNI.attrValue = new String[n];
                 IDNBSORJNI.attrName[0] = null;
                 IDNBSORJNI.attrValue[0] = null;
@@ -354,12 +342,8 @@ namespace com.quavanex.dnbsorbase.dnbsorjni
             if ((att != null))
             {
                 n = (1);
-                if (n < 0)
-                    throw new java.lang.NegativeArraySizeException();
                 attrName = new String[n];
                 n = (1);
-                if (n < 0)
-                    throw new java.lang.NegativeArraySizeException();
                 attrValue = new String[n];
 
                 attrName[0] = att.getAttributeName();
@@ -368,12 +352,8 @@ namespace com.quavanex.dnbsorbase.dnbsorjni
             else
             {
                 n = (1);
-                if (n < 0)
-                    throw new java.lang.NegativeArraySizeException();
                 attrName = new String[n];
                 n = (1);
-                if (n < 0)
-                    throw new java.lang.NegativeArraySizeException();
                 attrValue = new String[n];
                 attrName[0] = null;
                 attrValue[0] = null;
