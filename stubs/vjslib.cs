@@ -217,14 +217,6 @@ namespace java.net
     }
 }
 
-namespace java.text
-{
-}
-
-namespace com.ms.lang
-{
-}
-
 namespace com.ms.vjsharp.lang
 {
     public static class ObjectImpl

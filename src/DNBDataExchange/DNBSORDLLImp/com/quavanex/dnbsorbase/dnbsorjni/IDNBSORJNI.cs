@@ -1,13 +1,11 @@
 using System;
 using System.Runtime.CompilerServices;
 using com.quavanex.dnbsorwebservices.dnbsorws;
-using com.ms.lang;
 using com.ms.vjsharp.lang;
 using com.ms.vjsharp.util;
 using java.io;
 using java.lang;
 using java.net;
-using java.text;
 using Object = System.Object;
 using String = System.String;
 
